@@ -46,13 +46,25 @@ namespace IxvaLio.Data
 
 
       /// <summary>
-      /// AddPrimKeyCol
+      /// AddPrimKeyCol - adds an Int32 key column, auto-incremented and the primary key on request
       /// </summary>
       /// <param name="field"></param>
       /// <param name="autoInc"></param>
       /// <param name="unique"></param>
       public void AddPrimKeyCol(string field, bool autoInc, bool unique)
       {
+         DataColumn column = new DataColumn(field, Type.GetType("System.Int32"));
+         if (autoInc)
+         {
+            column.AutoIncrement = true;
+            column.AutoIncrementSeed = 1;
+            column.AutoIncrementStep = 1;
+         }
+         mDataTbl.Columns.Add(column);
+         if (unique)
+         {
+            mDataTbl.PrimaryKey = new DataColumn[] {column};
+         }
       }
 
 
@@ -102,7 +114,7 @@ namespace IxvaLio.Data
          }
 
          index = mDataTbl.Columns.IndexOf(colName);
-         DBField dbField = new DBField(index, colName);
+         AnalyteDBField dbField = new AnalyteDBField(index, colName);
          mDbFields.Add(dbField);
       }
 
@@ -136,7 +148,7 @@ namespace IxvaLio.Data
       {
          if (mDBFieldCnt < mDbFields.Count)
          {
-            DBField dbField = (DBField)mDbFields[mDBFieldCnt++];
+            AnalyteDBField dbField = (AnalyteDBField)mDbFields[mDBFieldCnt++];
             int dbColOrd = dbField.GetOrdinal;
             mNewRow[dbColOrd] = data;
          }
@@ -156,7 +168,7 @@ namespace IxvaLio.Data
       {
          if (mDBFieldCnt < mDbFields.Count)
          {
-            DBField dbField = (DBField)mDbFields[mDBFieldCnt++];
+            AnalyteDBField dbField = (AnalyteDBField)mDbFields[mDBFieldCnt++];
             int dbColOrd = dbField.GetOrdinal;
             mNewRow[dbColOrd] = data;
          }
@@ -175,7 +187,7 @@ namespace IxvaLio.Data
       {
          if (mDBFieldCnt < mDbFields.Count)
          {
-            DBField dbField = (DBField)mDbFields[mDBFieldCnt++];
+            AnalyteDBField dbField = (AnalyteDBField)mDbFields[mDBFieldCnt++];
             int dbColOrd = dbField.GetOrdinal;
             mNewRow[dbColOrd] = data;
          }
