@@ -49,10 +49,11 @@ namespace IxvaLio.Data.Tests
       public void RowButtonsAndTheFilterDecideWhatGetAllTakes()
       {
          BSTier bsTier = Host.Connect(Host.MakeVge());
-         string afterSelectAll = null, afterFilter = null, button = null;
+         string shown = null, afterSelectAll = null, afterFilter = null, button = null;
          bool ok = Host.RunDialog(bsTier, dlg =>
          {
             Label count = Host.Find<Label>(dlg, "lblNumSelected");
+            shown = count.Text + "/" + Host.Find<Button>(dlg, "btnGetAll").Text;
             Click(dlg, "btnSelectAll");
             afterSelectAll = count.Text + "/" + dlg.GridRowSelected(2);
             Click(dlg, "btnDeselectAll");
@@ -63,6 +64,7 @@ namespace IxvaLio.Data.Tests
          });
 
          Assert.True(ok);
+         Assert.Equal("3 Records/Get All", shown);
          Assert.Equal("3 Selected/True", afterSelectAll);
          Assert.Equal("1 Records/True", afterFilter);
          Assert.Equal("Get All", button);
