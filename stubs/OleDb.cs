@@ -20,7 +20,7 @@ namespace System.Data.OleDb
          DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
          builder.ConnectionString = connectionString;
          mFile = (string)builder["Data Source"];
-         mConnection = new SqliteConnection("Data Source=" + mFile + ";FailIfMissing=True");
+         mConnection = new SqliteConnection("Data Source=" + mFile);
       }
 
       internal SqliteConnection Sqlite
