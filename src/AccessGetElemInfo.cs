@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using System.Text;
 using Topos.TPDataTier;
 
@@ -35,7 +36,7 @@ namespace IxvaLio.Data
 			OleDbCommand command =
 				new OleDbCommand("SELECT DSAI_Symbol FROM t_DatabaseSelectableAnalyteIsotopes Where DSAI_PeakId = @PeakId AND DSAI_Mass = @Mass", Connection);
 			command.Parameters.Add("@PeakId", OleDbType.Integer, 4).Value = id;
-            command.Parameters.Add("@Mass", OleDbType.Double, 4).Value = mass;
+            command.Parameters.Add("@Mass", OleDbType.Double, 4).Value = Convert.ToDouble(mass, CultureInfo.InvariantCulture);
 
 			try
 			{

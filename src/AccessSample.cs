@@ -80,9 +80,8 @@ namespace IxvaLio.Data {
 
 			try {
 				OpenConnection();
-				// ExecuteScalar returns null when no row has PrimeKey 1, and the cast then throws,
-				// which is caught as a SystemException and reported as a load failure.
-				number = (int) cmd.ExecuteScalar();
+				// ExecuteScalar returns null when no row has PrimeKey 1; number then stays -1.
+				number = (int) (cmd.ExecuteScalar() ?? number);
 			} catch (DataTierException dtie) {
 				throw new DataTierException("Failed Loading Sample Data", dtie);
 			} catch (SystemException sye) {

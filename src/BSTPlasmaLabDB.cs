@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Data;
+using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
@@ -234,7 +235,7 @@ namespace IxvaLio.Data
                   if (analyteName != null)
                   {
                      elemCode = GetAnalytePart(analyteName);
-                     mass = Convert.ToDouble(eleMass);
+                     mass = Convert.ToDouble(eleMass, CultureInfo.InvariantCulture);
                      intMass = (int)Math.Round(mass);
                      dbElement = new AnalyteDBField(index, analyteName, eleMass, elemCode, (intMass).ToString());
                      dbFields.Add(dbElement);
@@ -390,7 +391,7 @@ namespace IxvaLio.Data
                         {
                            rptRow = mRptTbl.NewRow();
                            rptRow[anlyNameIdx]= dbElement.GetAnalyteName;
-                           rptRow[massIdx] = dbElement.Mass;
+                           rptRow[massIdx] = Convert.ToDouble(dbElement.Mass, CultureInfo.InvariantCulture);
                            rptRow[anlyIdx2]= dbElement.Analyte;
                            rptRow[intMassIdx2]= dbElement.IntegralMass;
                            rptRow[concIdx] = (double)rptRowIn[dbElement.GetOrdinal];
@@ -427,7 +428,7 @@ namespace IxvaLio.Data
          DataRow eleRow = mElemTbl.NewRow();
 
          eleRow[mEleNameOrd] = dbElement.GetAnalyteName;
-         eleRow[mEleMassOrd] = dbElement.Mass;
+         eleRow[mEleMassOrd] = Convert.ToDouble(dbElement.Mass, CultureInfo.InvariantCulture);
          eleRow[mEleAnalyteOrd] = dbElement.Analyte;
          eleRow[mEleIntgMassOrd] = dbElement.IntegralMass;
 
@@ -455,6 +456,25 @@ namespace IxvaLio.Data
                smplTypeVal= Convert.ToInt32(smplType);
                row[sampleTypIdx] = AddInUtils.ConvertSampleType(smplTypeVal);
             }
+         }
+      }
+
+      /// <summary>
+      /// Binds the types of a saved query, SampleSelectParam and its ArrayList, and refuses any other.
+      /// </summary>
+      private class SetupParamBinder : SerializationBinder
+      {
+         public override Type BindToType(string assemblyName, string typeName)
+         {
+            if (typeName == typeof(SampleSelectParam).FullName)
+            {
+               return typeof(SampleSelectParam);
+            }
+            if (typeName == typeof(ArrayList).FullName)
+            {
+               return typeof(ArrayList);
+            }
+            throw new SerializationException("Unexpected type in Query Parameters: " + typeName);
          }
       }
 
@@ -536,8 +556,10 @@ namespace IxvaLio.Data
          
          try
          {
-            // use binary format serializer to deserialize param list from stream
+            // use binary format serializer to deserialize param list from stream; it may bring
+            // back only the types a saved query holds
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new SetupParamBinder();
             setupParam = ((SampleSelectParam)formatter.Deserialize(stream));
 
             if (setupParam != null)

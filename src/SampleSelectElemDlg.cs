@@ -86,8 +86,11 @@ namespace IxvaLio.Data {
 					components.Dispose();
 				}
 				// The grid is disposed and set to null here, so no grid member may be used after
-				// Dispose.
-				this.ultraGrid1.Dispose();
+				// Dispose. It is null already when the form was built without InitializeComponent.
+				if (this.ultraGrid1 != null)
+				{
+					this.ultraGrid1.Dispose();
+				}
 				this.ultraGrid1 = null;
 			}
 			base.Dispose( disposing );
@@ -244,7 +247,8 @@ namespace IxvaLio.Data {
 		}
 
 		virtual protected DataTable SelectTable(DataSet dataSet) { 
-			return dataSet.Tables[0];
+			// A file with no samples gives a DataSet with no table; the grid then shows none.
+			return (dataSet.Tables.Count > 0) ? dataSet.Tables[0] : new DataTable();
 		}
 
 		protected DataTable GetTable(string ColumnName) { 

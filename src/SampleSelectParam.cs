@@ -22,7 +22,7 @@ namespace IxvaLio.Data
 	public class SampleSelectParam : BrowserParam, ISerializable
 	{
       string			mManualWhereList;
-      int				mVersion=1;
+      int				mVersion=2;
 
       [NonSerialized]
       private ArrayList       mElementNames;
@@ -39,6 +39,10 @@ namespace IxvaLio.Data
       private SampleSelectParam(SerializationInfo info, StreamingContext ctxt): base(info, ctxt)
       {
          int version = (int)info.GetValue("FileSelectVersion", typeof(int));
+         if (version > 1)
+         {
+            mManualWhereList = info.GetString("ManualWhereList");
+         }
 
          mElementNames = new ArrayList();
          mDelElementNames = new ArrayList();
@@ -48,6 +52,7 @@ namespace IxvaLio.Data
       {
          base.GetObjectData(info, ctxt);
          info.AddValue("FileSelectVersion", mVersion);
+         info.AddValue("ManualWhereList", mManualWhereList);
       }
 
       /// <summary>

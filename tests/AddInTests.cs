@@ -1,6 +1,9 @@
+using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 using Sherpa.SherpaBSTier;
 using Topos.ToposExceptions;
@@ -54,15 +57,16 @@ namespace IxvaLio.Data.Tests
       }
 
       [Fact]
-      public void BrowserFailsWhenTheConcentrationTableHasNoFirstRow()
+      public void BrowserShowsNoSamplesWhenTheConcentrationTableHasNoFirstRow()
       {
          BSTier bsTier = Host.Connect(Host.MakeVge(
             "DELETE FROM t_NRDilutionCorrectedConcentrationPerAnalyte WHERE PrimeKey = 1;"));
          bsTier.Setup(Host.Query());
 
-         var e = Assert.Throws<BSTierException>(() => new SampleSelectDBDlg(bsTier, Host.Params(bsTier)));
-         Assert.StartsWith("Failure reading the Access database", e.Message);
-         Assert.Equal("Failed Loading Sample Data", e.InnerException.Message);
+         using (SampleSelectDBDlg dlg = new SampleSelectDBDlg(bsTier, Host.Params(bsTier)))
+         {
+            Assert.Equal(0, dlg.GridRowCount);
+         }
       }
 
       [Fact]
@@ -84,6 +88,20 @@ namespace IxvaLio.Data.Tests
             cu.GetChildRows("Repeats").SelectMany(r => new[] {r["RunNumber"], r["Conc"]}).ToArray());
          Assert.Equal(9, ds.Tables["Analytes"].Rows.Count);
          Assert.Equal(18, ds.Tables["Repeats"].Rows.Count);
+
+         // Masses come from column names such as 62_9296, whatever the decimal separator.
+         CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+         Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+         try
+         {
+            cu = Rows(Host.SetUp(2).Acquire(AcquisitionType.eNowData), "Analytes", "AnalyteName = '63Cu'").Single();
+            Assert.Equal(new object[] {63, 62.9296, 62.9296},
+               new[] {cu["IntegralMass"], cu["Mass"], cu.GetChildRows("Repeats")[0]["Mass"]});
+         }
+         finally
+         {
+            Thread.CurrentThread.CurrentCulture = culture;
+         }
       }
 
       [Fact]
@@ -122,6 +140,7 @@ namespace IxvaLio.Data.Tests
       public void SavedQueryComesBackAndABadStreamIsRefused()
       {
          BSTier bsTier = Host.SetUp(2);
+         bsTier.Acquire(AcquisitionType.eNowData);
          MemoryStream saved = new MemoryStream();
          Host.Params(bsTier).Save(saved);
          saved.Position = 0;
@@ -129,10 +148,20 @@ namespace IxvaLio.Data.Tests
          BSTier again = Host.Connect(Host.MakeVge());
          again.Setup(saved);
          Assert.Equal(new object[] {2}, Host.Params(again).SampleIDs.ToArray());
+         Assert.Equal("(2) ", Host.Params(again).ManualWhereList);
          Assert.Equal("River water", again.Acquire(AcquisitionType.eNowData).Tables["Samples"].Rows[0]["SampleName"]);
 
          var e = Assert.Throws<BSTierException>(() => again.Setup(new MemoryStream(new byte[] {1, 2, 3})));
          Assert.Equal("Failed reading Query Parameters", e.Message);
+
+         // A saved query brings back no type but its own.
+         SampleSelectParam other = new SampleSelectParam();
+         other.SampleIDs.Add(new Version(1, 0));
+         saved = new MemoryStream();
+         other.Save(saved);
+         saved.Position = 0;
+         e = Assert.Throws<BSTierException>(() => again.Setup(saved));
+         Assert.IsType<System.Runtime.Serialization.SerializationException>(e.InnerException);
       }
    }
 }

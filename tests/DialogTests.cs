@@ -75,6 +75,8 @@ namespace IxvaLio.Data.Tests
       public void CancelEndsTheSetup()
       {
          Assert.False(Host.RunDialog(Host.Connect(Host.MakeVge()), dlg => Click(dlg, "btnCancel")));
+         // The form a designer builds has no grid to dispose.
+         new SampleSelectElemDlg().Dispose();
       }
    }
 }
