@@ -277,12 +277,12 @@ namespace IxvaLio.Data
          DataRow[] rptRows = null;
 
 
-         int runNumber = -1;
+         int runIdx = -1;
          int splId = -1;
          int splNum = -1;
          int anlyId = -1; 
          int recType=-1;
-         int srcNum = -1;
+         int splNumIdx = -1;
          int splIdx = -1;
          int anlyNameIdx = -1;
          int massIdx = -1;
@@ -291,9 +291,8 @@ namespace IxvaLio.Data
          int splNumRptIdx = -1;
          int splIdRptIdx = -1;
          int anlyIdRptIdx = -1;
-         int anlyIdx2 = -1;
-         int intMassIdx2 = -1;
-         int smplIdx2 = -1;
+         int anlyRptIdx = -1;
+         int intMassRptIdx = -1;
          int recTypeIdx = -1;
 		    bool bReps = false;
 
@@ -317,7 +316,7 @@ namespace IxvaLio.Data
             mEleAnalyteOrd = mElemTbl.Columns.IndexOf("Analyte");
             mEleIntgMassOrd = mElemTbl.Columns.IndexOf("IntegralMass");
 
-            srcNum = mElemTblTmp.Columns.IndexOf("SampleNumber");
+            splNumIdx = mElemTblTmp.Columns.IndexOf("SampleNumber");
             recTypeIdx = mElemTblTmp.Columns.IndexOf("Style");
             
             // Get data relations
@@ -332,11 +331,10 @@ namespace IxvaLio.Data
                splNumRptIdx = mRptTbl.Columns.IndexOf("SmplNum");
                splIdRptIdx = mRptTbl.Columns.IndexOf("SmplID");
                anlyIdRptIdx = mRptTbl.Columns.IndexOf("AnalyteID");
-               anlyIdx2 = mRptTbl.Columns.IndexOf("Analyte");
-               intMassIdx2 = mRptTbl.Columns.IndexOf("IntegralMass");
+               anlyRptIdx = mRptTbl.Columns.IndexOf("Analyte");
+               intMassRptIdx = mRptTbl.Columns.IndexOf("IntegralMass");
 
-               smplIdx2 = mRptTblTmp.Columns.IndexOf("SampleNumber");
-               runNumber = mRptTblTmp.Columns.IndexOf("Run");
+               runIdx = mRptTblTmp.Columns.IndexOf("Run");
 
                rptRel = ds.Relations["RepTmpRel"];
             }
@@ -360,7 +358,7 @@ namespace IxvaLio.Data
                   eleRow = null;
                   foreach(DataRow elemRowIn in elemRows)
                   {
-                     splNum = (int)elemRowIn[srcNum];
+                     splNum = (int)elemRowIn[splNumIdx];
                      recType = (int)elemRowIn[recTypeIdx];
                   
                      if (recType == 2)
@@ -392,10 +390,10 @@ namespace IxvaLio.Data
                            rptRow = mRptTbl.NewRow();
                            rptRow[anlyNameIdx]= dbElement.GetAnalyteName;
                            rptRow[massIdx] = Convert.ToDouble(dbElement.Mass, CultureInfo.InvariantCulture);
-                           rptRow[anlyIdx2]= dbElement.Analyte;
-                           rptRow[intMassIdx2]= dbElement.IntegralMass;
+                           rptRow[anlyRptIdx]= dbElement.Analyte;
+                           rptRow[intMassRptIdx]= dbElement.IntegralMass;
                            rptRow[concIdx] = (double)rptRowIn[dbElement.GetOrdinal];
-                           rptRow[runNumIdx] = (int)rptRowIn[runNumber];
+                           rptRow[runNumIdx] = (int)rptRowIn[runIdx];
                            rptRow[splNumRptIdx] = splNum;
                            rptRow[splIdRptIdx] = (int)splId;
                            rptRow[anlyIdRptIdx] = (int)anlyId;
