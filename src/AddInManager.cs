@@ -21,7 +21,7 @@ namespace IxvaLio.Data
          BSTier bsTier = null;
          if (bsTierInfo.DataTypeName.CompareTo("PlasmaLabAccessDB") == 0)
          {
-            bsTier = (BSTier)new BSTPlasmaLabDB();
+            bsTier = new BSTPlasmaLabDB();
          }
          return bsTier;
       }

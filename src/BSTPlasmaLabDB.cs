@@ -395,8 +395,8 @@ namespace IxvaLio.Data
                            rptRow[concIdx] = (double)rptRowIn[dbElement.GetOrdinal];
                            rptRow[runNumIdx] = (int)rptRowIn[runIdx];
                            rptRow[splNumRptIdx] = splNum;
-                           rptRow[splIdRptIdx] = (int)splId;
-                           rptRow[anlyIdRptIdx] = (int)anlyId;
+                           rptRow[splIdRptIdx] = splId;
+                           rptRow[anlyIdRptIdx] = anlyId;
 
                            mRptTbl.Rows.Add(rptRow);
                         }
@@ -541,9 +541,9 @@ namespace IxvaLio.Data
 
       protected override ISetupParams EstablishSetupParams()
       {
-         mISetupParams = (ISetupParams)new SampleSelectParam();
+         mISetupParams = new SampleSelectParam();
 
-         return (ISetupParams)mISetupParams;
+         return mISetupParams;
       }
 
 
@@ -562,7 +562,7 @@ namespace IxvaLio.Data
 
             if (setupParam != null)
             {
-               mISetupParams = (ISetupParams)setupParam;
+               mISetupParams = setupParam;
             }
             else
             {
@@ -582,7 +582,7 @@ namespace IxvaLio.Data
             throw new BSTierException("Failed reading Query Parameters", se);
          }
 
-         return (ISetupParams)mISetupParams;
+         return mISetupParams;
       }
 
 

@@ -297,7 +297,7 @@ namespace IxvaLio.Data {
 				tDs = mBSTier.GetBrowserData();
 			}
 			catch (Topos.TPDataTier.DataTierException dae) {
-				ExceptionMessageBox.Show("Failure reading the file to retrieve the Browser Data",(ToposException)dae);
+				ExceptionMessageBox.Show("Failure reading the file to retrieve the Browser Data",dae);
 				//return as tDs is null. This will initialize the data grid.
 			}
 			catch (Exception ex) {
