@@ -72,9 +72,7 @@ namespace IxvaLio.Data
          {
             if (Char.IsLetter(analyteName[i])) break;
          }
-         string eleName = analyteName.Substring(i, analyteName.Length-i);
-
-         return eleName;
+         return analyteName.Substring(i, analyteName.Length-i);
       }
 
 

@@ -149,8 +149,7 @@ namespace IxvaLio.Data
          if (mDBFieldCnt < mDbFields.Count)
          {
             AnalyteDBField dbField = (AnalyteDBField)mDbFields[mDBFieldCnt++];
-            int dbColOrd = dbField.GetOrdinal;
-            mNewRow[dbColOrd] = data;
+            mNewRow[dbField.GetOrdinal] = data;
          }
          else
          {
@@ -169,8 +168,7 @@ namespace IxvaLio.Data
          if (mDBFieldCnt < mDbFields.Count)
          {
             AnalyteDBField dbField = (AnalyteDBField)mDbFields[mDBFieldCnt++];
-            int dbColOrd = dbField.GetOrdinal;
-            mNewRow[dbColOrd] = data;
+            mNewRow[dbField.GetOrdinal] = data;
          }
          else
          {
@@ -188,8 +186,7 @@ namespace IxvaLio.Data
          if (mDBFieldCnt < mDbFields.Count)
          {
             AnalyteDBField dbField = (AnalyteDBField)mDbFields[mDBFieldCnt++];
-            int dbColOrd = dbField.GetOrdinal;
-            mNewRow[dbColOrd] = data;
+            mNewRow[dbField.GetOrdinal] = data;
          }
          else
          {

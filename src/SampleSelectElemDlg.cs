@@ -191,8 +191,7 @@ namespace IxvaLio.Data {
 			if (mManualSelectKey == null) {
 				return;
 			}
-			int colIdx = -1;
-			colIdx = this.ultraGrid1.DisplayLayout.Bands[0].Columns.IndexOf(mManualSelectKey);
+			int colIdx = this.ultraGrid1.DisplayLayout.Bands[0].Columns.IndexOf(mManualSelectKey);
 			try {
 				//Clear out SplID list
 				mSelParam.SampleIDs.Clear();
