@@ -250,8 +250,8 @@ namespace IxvaLio.Data {
 			return (dataSet.Tables.Count > 0) ? dataSet.Tables[0] : new DataTable();
 		}
 
-		protected DataTable GetTable(string ColumnName) { 
-			return mDs.Tables[ColumnName];
+		protected DataTable GetTable(string tableName) { 
+			return mDs.Tables[tableName];
 		}
 
 		protected bool GetAllState { 
